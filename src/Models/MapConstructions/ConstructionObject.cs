@@ -1,5 +1,4 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.EventHandles;
 using Assets.Scripts.Controllers.World.Base;
 using Assets.Scripts.Controllers.World.Technics;
 using Assets.Scripts.Models.Interactive.Electricity.Base;

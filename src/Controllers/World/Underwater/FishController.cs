@@ -3,12 +3,9 @@ using Assets.Scripts.Controllers.PlayerControllers;
 using Assets.Scripts.Controllers.PlayerControllers.ItemControllers;
 using Assets.Scripts.Controllers.World.Base;
 using Assets.Scripts.Models;
-using Assets.Scripts.Models.EntityModels;
-using Assets.Scripts.Models.EntityModels.ConfigDataModels;
 using Assets.Scripts.Models.FactoryManager;
 using Assets.Scripts.Models.Items;
 using Assets.Scripts.Models.MultiplayerWorld;
-using Assets.Scripts.Models.PlayerItems.ItemControllers;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.Utils.Extensions;
 using UnityEngine;
 
 namespace Assets.Scripts.Controllers.World.Wheather

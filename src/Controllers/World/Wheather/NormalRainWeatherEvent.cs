@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Utils.Extensions;
 using UnityEngine;
 
 namespace Assets.Scripts.Controllers.World.Wheather

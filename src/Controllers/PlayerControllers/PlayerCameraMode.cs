@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Controllers.PlayerControllers
+{
+    public enum PlayerCameraMode
+    {
+        Normal,
+        Underwater
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Controllers.World.Technics.Turret
+{
+    public enum TurrelType
+    {
+        FirstType,
+        SecondType
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Controllers.World.Wheather
+{
+    public enum WeatherStatus
+    {
+        None,
+        Starting,
+        Stopped
+    }
+}

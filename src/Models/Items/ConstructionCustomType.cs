@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Models.Items
+{
+    public enum ConstructionCustomType
+    {
+        Decoration,
+        Electric
+    }
+}

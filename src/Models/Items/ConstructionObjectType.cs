@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Models.Items
+{
+    public enum ConstructionObjectType
+    {
+        Foundation,
+        Wall,
+        Roof
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Models.Items
+{
+    public class ItemFluidCan : ItemBase
+    {
+        public float                        CanVolume;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Models.Items
+{
+    public class LiquidCanItemHolder : ItemHolder
+    {
+        public float                        FluidAmount;
+    }
+}

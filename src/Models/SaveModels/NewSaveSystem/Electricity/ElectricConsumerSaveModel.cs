@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Models.SaveModels.NewSaveSystem.Electricity
+{
+    public class ElectricConsumerSaveModel : BaseSceneSaveModel
+    {
+        public string                       SwitchId;
+    }
+}
