@@ -96,8 +96,8 @@ namespace Example
             var turret = level.Turret;
             var stats = level.Player.PlayerStatsController;
 
-            level.Player.transform.position = new Vector3(100f, 0f, 10f);
-            Print("player walks up in front of the turret with HP " + stats.Hp);
+            level.Player.transform.position = turret.transform.position + turret.transform.forward * 10f;
+            Print("player walks up to where the patrolling turret looks, " + level.Player.transform.position + ", with HP " + stats.Hp);
             level.Frames(3f);
             Print("after 3 s: player HP " + stats.Hp + ", turret forward " + turret.transform.forward + ", muzzle flash " + turret.Fire1.isPlaying);
 

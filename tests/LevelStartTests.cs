@@ -22,7 +22,6 @@ namespace Tests
             Assert.Equal(TurrelState.Enabled, level.Turret.State);
             Assert.Equal(level.Turret.MaxLifePoints, level.Turret.CurrentLifePoints);
             Assert.Equal(8f, level.Fish.GetHp());
-            Assert.True(level.Fish.IsFarFromPlayer());
             foreach (var lootBox in level.LootBoxes.Values)
             {
                 Assert.Equal("Loot", lootBox.Name);

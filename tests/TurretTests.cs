@@ -16,14 +16,15 @@ namespace Tests
             var turret = level.Turret;
             var stats = level.Player.PlayerStatsController;
 
-            level.Player.transform.position = new Vector3(100f, 0f, 10f);
+            // The turret patrols from its first frame, so the player walks up to where it looks.
+            level.Player.transform.position = turret.transform.position + turret.transform.forward * 10f;
             level.Frames(2f);
             Assert.Same(level.Player.transform, Assert.Single(turret.GetComponent<FieldOfView>().DetectedTargetsList));
             Assert.True(stats.Hp < 100f);
             Assert.Equal(0f, stats.Hp % turret.AttackPoints);
-            Assert.True(Vector3.Angle(turret.FireEffect.transform.forward, Vector3.forward) < 1f);
+            Assert.True(Vector3.Angle(turret.FireEffect.transform.forward, level.Player.transform.position - turret.transform.position) < 1f);
 
-            level.Player.transform.position = new Vector3(120f, 0f, -20f);
+            level.Player.transform.position = Vector3.zero;
             level.Frames(1f);
             var hp = stats.Hp;
             var forward = turret.transform.forward;
@@ -57,7 +58,8 @@ namespace Tests
         public void TurretFiresOnlyWithinThirtyDegreesOfItsMuzzle(float playerHeight, bool shot)
         {
             var level = Program.StartLevel();
-            level.Player.transform.position = new Vector3(100f, playerHeight, 8f);
+            var turret = level.Turret.transform;
+            level.Player.transform.position = turret.position + turret.forward * 8f + Vector3.up * playerHeight;
             level.Frames(2f);
 
             Assert.NotEmpty(level.Turret.GetComponent<FieldOfView>().DetectedTargetsList);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -9,9 +10,11 @@ namespace UnityEngine
     public class Object
     {
         private static int nextId;
-        internal int id = ++nextId;
+        internal int id = NewId();
         internal bool destroyed;
         private string objectName;
+
+        internal static int NewId() => ++nextId;
 
         public string name
         {
@@ -20,10 +23,7 @@ namespace UnityEngine
             {
                 if (this is Component c)
                 {
-                    if (c.gameObject != null)
-                    {
-                        c.gameObject.name = value;
-                    }
+                    c.gameObject.name = value;
                 }
                 else
                 {
@@ -38,50 +38,25 @@ namespace UnityEngine
             {
                 return;
             }
-            if (obj is GameObject go)
+            obj.destroyed = true;
+            if (obj is Component comp)
             {
-                var all = new List<GameObject>();
-                Collect(go, all);
-                foreach (var g in all)
-                {
-                    g.destroyed = true;
-                    g.components.ForEach(c => c.destroyed = true);
-                }
-                foreach (var g in all)
-                {
-                    foreach (var c in g.components.ToArray())
-                    {
-                        Messages.Call(c, "OnDestroy");
-                    }
-                }
+                comp.gameObject.components.Remove(comp);
+                Messages.Call(comp, "OnDestroy");
+            }
+            else if (obj is GameObject go)
+            {
+                var all = go.Hierarchy().ToList();
+                var components = all.SelectMany(g => g.components).ToList();
+                all.ForEach(g => g.destroyed = true);
+                components.ForEach(c => c.destroyed = true);
+                components.ForEach(c => Messages.Call(c, "OnDestroy"));
                 go.transform.SetParentRaw(null);
                 all.ForEach(g => EngineLoop.objects.Remove(g));
             }
-            else if (obj is Component comp)
-            {
-                comp.destroyed = true;
-                comp.gameObject?.components.Remove(comp);
-                Messages.Call(comp, "OnDestroy");
-            }
-            else
-            {
-                obj.destroyed = true;
-            }
         }
 
-        private static void Collect(GameObject go, List<GameObject> into)
-        {
-            into.Add(go);
-            foreach (var child in go.transform.children)
-            {
-                Collect(child.gameObject, into);
-            }
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
@@ -91,9 +66,8 @@ namespace UnityEngine
                 throw new ArgumentException("Only GameObjects and Components can be instantiated here.");
             }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            var clones = new List<Component>();
-            var root = CloneTree(source, map, clones);
-            foreach (var clone in clones)
+            var root = CloneTree(source, map);
+            foreach (var clone in map.Values.OfType<Component>().Where(c => !(c is Transform)))
             {
                 RemapFields(clone, map);
             }
@@ -102,100 +76,61 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<Component> clones)
+        private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             var go = new GameObject(source.name) { activeSelf = source.activeSelf };
             map[source] = go;
             map[source.transform] = go.transform;
-            foreach (var comp in source.components)
+            foreach (var comp in source.components.Where(c => !(c is Transform)))
             {
-                if (comp is Transform)
-                {
-                    continue;
-                }
                 var clone = (Component)comp.MemberwiseClone();
-                clone.id = ++nextId;
-                clone.destroyed = false;
-                clone.awoken = false;
-                clone.started = false;
+                clone.id = NewId();
+                clone.destroyed = clone.awoken = clone.started = false;
                 clone.go = go;
                 (clone as Renderer)?.CopyMaterial();
                 go.components.Add(clone);
-                clones.Add(clone);
                 map[comp] = clone;
             }
-            var src = source.transform;
-            foreach (var child in src.children)
+            foreach (var child in source.transform.children)
             {
-                CloneTree(child.gameObject, map, clones).transform.SetParentRaw(go.transform);
+                CloneTree(child.gameObject, map).transform.SetParentRaw(go.transform);
             }
-            go.transform.localPosition = src.localPosition;
-            go.transform.localRotation = src.localRotation;
-            go.transform.localScale = src.localScale;
+            go.transform.localPosition = source.transform.localPosition;
+            go.transform.localRotation = source.transform.localRotation;
+            go.transform.localScale = source.transform.localScale;
             return go;
         }
 
         private static void RemapFields(Component clone, Dictionary<Object, Object> map)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (var t = clone.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+            for (var t = clone.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 foreach (var field in t.GetFields(flags))
                 {
                     var value = field.GetValue(clone);
-                    if (value == null)
+                    var type = value?.GetType();
+                    if (value is Array { Rank: 1 } || (type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
                     {
-                        continue;
-                    }
-                    if (value is Object o && map.TryGetValue(o, out var mapped))
-                    {
-                        field.SetValue(clone, mapped);
-                    }
-                    else if (value is Array array && array.Rank == 1)
-                    {
-                        var copy = (Array)array.Clone();
-                        for (var i = 0; i < copy.Length; i++)
+                        var copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(type, value);
+                        for (var i = 0; i < copy.Count; i++)
                         {
-                            copy.SetValue(Remap(copy.GetValue(i), map), i);
+                            copy[i] = Remap(copy[i], map);
                         }
                         field.SetValue(clone, copy);
                     }
-                    else if (value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+                    else if (value is Object)
                     {
-                        var copy = (IList)Activator.CreateInstance(value.GetType());
-                        foreach (var item in (IList)value)
-                        {
-                            copy.Add(Remap(item, map));
-                        }
-                        field.SetValue(clone, copy);
+                        field.SetValue(clone, Remap(value, map));
                     }
                 }
             }
         }
 
-        private static object Remap(object value, Dictionary<Object, Object> map)
-        {
-            return value is Object o && map.TryGetValue(o, out var mapped) ? mapped : value;
-        }
+        private static object Remap(object value, Dictionary<Object, Object> map) => value is Object o && map.TryGetValue(o, out var mapped) ? mapped : value;
 
-        public static T[] FindObjectsOfType<T>()
-        {
-            var found = new List<T>();
-            foreach (var go in EngineLoop.objects)
-            {
-                if (go.InScene && go.activeInHierarchy)
-                {
-                    foreach (var c in go.components)
-                    {
-                        if (c is T t)
-                        {
-                            found.Add(t);
-                        }
-                    }
-                }
-            }
-            return found.ToArray();
-        }
+        public static T[] FindObjectsOfType<T>() =>
+            EngineLoop.objects.Where(go => go.InScene && go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
     }
 
     public sealed class GameObject : Object
@@ -220,29 +155,11 @@ namespace UnityEngine
 
         public bool activeSelf { get; internal set; } = true;
 
-        public bool activeInHierarchy
-        {
-            get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-        }
+        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        internal bool InScene
-        {
-            get
-            {
-                if (destroyed || generation != EngineLoop.generation)
-                {
-                    return false;
-                }
-                for (var t = transform; t != null; t = t.parent)
-                {
-                    if (t.gameObject.prefabAsset)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
-        }
+        internal bool InScene => !destroyed && generation == EngineLoop.generation && !prefabAsset && (transform.parent == null || transform.parent.gameObject.InScene);
+
+        internal IEnumerable<GameObject> Hierarchy() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Hierarchy()));
 
         public void SetActive(bool value)
         {
@@ -250,18 +167,15 @@ namespace UnityEngine
             EngineLoop.AwakeTree(this);
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        internal Component AddComponent(Type type)
+        private Component AddComponent(Type type)
         {
             for (var t = type; t != null; t = t.BaseType)
             {
                 foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), false))
                 {
-                    if (!components.Exists(c => r.type.IsInstanceOfType(c)))
+                    if (!components.Any(r.type.IsInstanceOfType))
                     {
                         AddComponent(r.type);
                     }
@@ -277,74 +191,17 @@ namespace UnityEngine
             return comp;
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (var c in components)
-            {
-                if (c is T t)
-                {
-                    return t;
-                }
-            }
-            return default;
-        }
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public T GetComponentInChildren<T>()
-        {
-            if (!activeInHierarchy)
-            {
-                return default;
-            }
-            var own = GetComponent<T>();
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (var child in transform.children)
-            {
-                var found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            var found = new List<T>();
-            CollectInChildren(found);
-            return found.ToArray();
-        }
-
-        private void CollectInChildren<T>(List<T> into)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            foreach (var c in components)
-            {
-                if (c is T t)
-                {
-                    into.Add(t);
-                }
-            }
-            foreach (var child in transform.children)
-            {
-                child.gameObject.CollectInChildren(into);
-            }
-        }
+        public T[] GetComponentsInChildren<T>() => Hierarchy().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
         public void SendMessage(string methodName, object value)
         {
-            foreach (var c in components.ToArray())
+            foreach (var c in components.ToArray().Where(c => !c.destroyed))
             {
-                if (!c.destroyed)
-                {
-                    Messages.Send(c, methodName, value);
-                }
+                Messages.Send(c, methodName, value);
             }
         }
     }
@@ -357,7 +214,7 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
 
-        public Transform transform => go?.transform;
+        public Transform transform => go.transform;
 
         public T GetComponent<T>() => go.GetComponent<T>();
 

@@ -319,7 +319,7 @@ namespace Assets.Scripts.Models.MapConstructions {
         private void DestroyCustomObjects() {
             foreach (var customObjects in CustomPlacedObjects.Values) {
                 if (customObjects == null) continue;
-                foreach (var construction in customObjects) {
+                foreach (var construction in customObjects.ToArray()) {
                     construction.DestroyCustomObject();
                 }
             }
