@@ -99,7 +99,7 @@ namespace Example
             level.Player.transform.position = turret.transform.position + turret.transform.forward * 10f;
             Print("player walks up to where the patrolling turret looks, " + level.Player.transform.position + ", with HP " + stats.Hp);
             level.Frames(3f);
-            Print("after 3 s: player HP " + stats.Hp + ", turret forward " + turret.transform.forward + ", muzzle flash " + turret.Fire1.isPlaying);
+            Print("after 3 s: player HP " + stats.Hp + ", turret forward " + turret.transform.forward);
 
             level.Player.transform.position = Vector3.zero;
             level.Frames(1f);
@@ -154,12 +154,17 @@ namespace Example
             var fish = level.Fish;
             fish.SetBusy(true);
             fish.SetPosition(new Vector3(0f, -5f, 40f));
-            for (var i = 0; i < 5; i++)
+            var largestX = float.MinValue;
+            for (var frame = 1; frame <= 200; frame++)
             {
-                level.Frames(2f);
-                Print("busy fish at " + fish.transform.position + ", far from the player " + fish.IsFarFromPlayer() + ", rod distance² " + fish.SqrDistToFishingRod);
+                level.Frames(Level.FrameTime);
+                largestX = Mathf.Max(largestX, fish.transform.position.x);
+                if (frame % 40 == 0)
+                {
+                    Print("busy fish at " + fish.transform.position + ", far from the player " + fish.IsFarFromPlayer() + ", rod distance² " + fish.SqrDistToFishingRod);
+                }
             }
-            Print("the shelf lies under x > 1; the fish turned back from it each time it headed there");
+            Print("the shelf lies under x > 1 and the fish turned back from it: its largest x was " + largestX.ToString("0.00"));
 
             var rod = level.Player.gameObject.AddComponent<RodItemController>();
             rod.PrevInWaterPos = new Vector3(0f, -5f, 40f);
@@ -229,61 +234,48 @@ namespace Example
         //------------------------------------------------------------------------------------------------------------------
         private static void Electricity()
         {
-            var level = StartLevel();
-            var wall = level.BuildWall(new Vector3(-40f, 0f, 0f));
-            var ecu = level.PlaceAddOn<ElectricalControlUnitInteractive>(wall, 0, "electric_control_unit", new Vector3(-41f, 2f, 0f));
-            var lineSwitch = level.PlaceAddOn<ElectricSwitchComponent>(wall, 0, "electric_switch", new Vector3(-40.5f, 2f, 0f));
-            var generator = level.PlaceAddOn<ElectricGeneratorInteractive>(wall, 0, "fuel_generator", new Vector3(-39f, 1f, 0f));
-            var fuelTank = level.PlaceAddOn<FuelTankInteractive>(wall, 0, "fuel_tank", new Vector3(-38f, 1f, 0f));
-            var lamp = level.PlaceAddOn<ElectricConsumerComponent>(wall, 1, "electric_lamp", new Vector3(-40f, 2.5f, 0f));
-            Print("unit registered under its Id " + ecu.Id + "; the switch waits as " + lineSwitch.LineId);
+            var network = Network.Build(StartLevel());
+            var level = network.Level;
+            var ecu = network.Ecu;
+            Print("unit registered under its Id " + ecu.Id + "; the switch waits as " + network.Switch.LineId);
+            network.Attach();
+            Print("attached: switch " + network.Switch.LineId + ", generator of " + network.Generator.Power + " power, tank of " + network.FuelTank.CurrentFuelCellsAmount + " cells; unit " + Figures(ecu));
 
-            ecu.AddSwitch(lineSwitch);
-            generator.OnEcuChanged(ecu);
-            fuelTank.OnEcuChanged(ecu);
-            lamp.OnChangeSwitch(lineSwitch);
-            Print("attached: switch " + lineSwitch.LineId + ", generator of " + generator.Power + " power, tank of " + fuelTank.CurrentFuelCellsAmount + " cells; unit " + Figures(ecu));
-
-            lineSwitch.Use();
-            Print("switch on: unit " + Figures(ecu) + ", generator working " + generator.IsWorking + ", lamp " + lamp.State);
+            network.Switch.Use();
+            Print("switch on: unit " + Figures(ecu) + ", generator working " + network.Generator.IsWorking + ", lamp " + network.Lamp.State);
             level.Frames(4f);
-            Print("after 4 s: unit " + Figures(ecu) + ", tank " + fuelTank.CurrentFuelCellsAmount + " cells");
+            Print("after 4 s: unit " + Figures(ecu) + ", tank " + network.FuelTank.CurrentFuelCellsAmount + " cells");
             level.Frames(10f);
-            Print("after 14 s: unit " + Figures(ecu) + ", lamp " + lamp.State);
-            fuelTank.CurrentFuelCellsAmount = 2;
+            Print("after 14 s: unit " + Figures(ecu) + ", lamp " + network.Lamp.State);
+            network.FuelTank.CurrentFuelCellsAmount = 2;
             level.Frames(1.5f);
-            Print("tank refilled with 2 cells: unit " + Figures(ecu) + ", lamp " + lamp.State);
+            Print("tank refilled with 2 cells: unit " + Figures(ecu) + ", lamp " + network.Lamp.State);
 
-            var secondSwitch = level.PlaceAddOn<ElectricSwitchComponent>(wall, 1, "electric_switch", new Vector3(-40f, 1f, 0f));
-            var secondLamp = level.PlaceAddOn<ElectricConsumerComponent>(wall, 1, "electric_lamp", new Vector3(-39f, 2.5f, 0f));
-            ecu.AddSwitch(secondSwitch);
-            secondLamp.OnChangeSwitch(secondSwitch);
-            secondSwitch.Use();
+            var secondLamp = network.AddLine();
+            Print("second line " + secondLamp.ParentSwitch.LineId + " on: unit " + Figures(ecu) + ", lamps " + network.Lamp.State + "/" + secondLamp.State);
+            secondLamp.ParentSwitch.Use();
             level.Frames(Level.FrameTime);
-            Print("second line " + secondSwitch.LineId + " on: unit " + Figures(ecu) + ", lamps " + lamp.State + "/" + secondLamp.State);
-            secondSwitch.Use();
-            level.Frames(Level.FrameTime);
-            Print("second line off: unit " + Figures(ecu) + ", lamps " + lamp.State + "/" + secondLamp.State);
+            Print("second line off: unit " + Figures(ecu) + ", lamps " + network.Lamp.State + "/" + secondLamp.State);
 
             ecu.Use();
             level.Frames(Level.FrameTime);
-            Print("unit used: " + ecu.State + ", generator working " + generator.IsWorking + ", lamp " + lamp.State);
+            Print("unit used: " + ecu.State + ", generator working " + network.Generator.IsWorking + ", lamp " + network.Lamp.State);
             ecu.Use();
             level.Frames(Level.FrameTime);
-            Print("unit used again: " + ecu.State + ", generator working " + generator.IsWorking + ", lamp " + lamp.State);
+            Print("unit used again: " + ecu.State + ", generator working " + network.Generator.IsWorking + ", lamp " + network.Lamp.State);
 
             ecu.ByLongTapUse();
             level.Frames(Level.FrameTime);
             Print("long tap shows: " + level.DialogText("ECUDialogView").Replace("\n", "; "));
-            generator.Use();
+            network.Generator.Use();
             Print("generator shows: " + level.DialogText("GeneratorDialogView").Replace("\n", "; "));
 
-            var saveText = wall.GetSerializedObject().GetSerializedJson().ToString();
+            var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
             var loaded = StartLevel();
             loaded.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
             loaded.Frames(Level.FrameTime);
             var loadedEcu = loaded.ElectricityManager.GetEcuById(ecu.Id);
-            var loadedSwitch = loaded.ElectricityManager.GetSwitchById(lineSwitch.LineId);
+            var loadedSwitch = loaded.ElectricityManager.GetSwitchById(network.Switch.LineId);
             var loadedLamp = loaded.ElectricityManager.Consumers.First(consumer => consumer.ParentSwitch == loadedSwitch);
             Print("saved and loaded: unit " + ecu.Id + " " + Figures(loadedEcu) + "; switch " + loadedSwitch.LineId + " on " + loadedSwitch.State
                 + " of unit " + loadedSwitch.ParentEcu.Id + "; lamp " + loadedLamp.State + "; generators " + loaded.ElectricityManager.Generators.Count(g => g.ParentEcu == loadedEcu));

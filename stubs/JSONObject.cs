@@ -94,8 +94,6 @@ public class JSONObject
 
     public JSONObject this[string key] => GetField(key);
 
-    public JSONObject this[int index] => list[index];
-
     public bool HasField(string key) => keys != null && keys.Contains(key);
 
     public JSONObject GetField(string key)
@@ -107,33 +105,16 @@ public class JSONObject
     public void AddField(string key, string value) => AddField(key, new JSONObject(Type.STRING) { str = value });
     public void AddField(string key, int value) => AddField(key, new JSONObject(Type.NUMBER) { n = value });
     public void AddField(string key, float value) => AddField(key, new JSONObject(Type.NUMBER) { n = value });
-    public void AddField(string key, bool value) => AddField(key, new JSONObject(Type.BOOL) { b = value });
 
     public void AddField(string key, JSONObject value)
     {
-        if (type != Type.OBJECT)
-        {
-            keys = new List<string>();
-            list ??= new List<JSONObject>();
-            for (var i = 0; i < list.Count; i++)
-            {
-                keys.Add(i.ToString());
-            }
-            type = Type.OBJECT;
-        }
         keys.Add(key);
-        list.Add(value ?? new JSONObject(Type.NULL));
+        list.Add(value);
     }
 
     public void Add(JSONObject value)
     {
-        if (type != Type.ARRAY && (list == null || list.Count == 0))
-        {
-            type = Type.ARRAY;
-            list = new List<JSONObject>();
-            keys = null;
-        }
-        list.Add(value ?? new JSONObject(Type.NULL));
+        list.Add(value);
     }
 
     public override string ToString()
@@ -156,14 +137,7 @@ public class JSONObject
                 writer.WriteStringValue(str);
                 break;
             case Type.NUMBER:
-                if (float.IsFinite(n))
-                {
-                    writer.WriteNumberValue(n);
-                }
-                else
-                {
-                    writer.WriteNullValue();
-                }
+                writer.WriteNumberValue(n);
                 break;
             case Type.BOOL:
                 writer.WriteBooleanValue(b);

@@ -11,53 +11,20 @@ namespace Tests
 {
     public class ElectricityTests
     {
-        private class Network
+        private static Network AttachedNetwork()
         {
-            public Level Level;
-            public ConstructionObject Wall;
-            public ElectricalControlUnitInteractive Ecu;
-            public ElectricSwitchComponent Switch;
-            public ElectricGeneratorInteractive Generator;
-            public FuelTankInteractive FuelTank;
-            public ElectricConsumerComponent Lamp;
-
-            /// <summary>
-            /// A unit with one generator, one fuel tank and one lamp on a switch that is still off.
-            /// </summary>
-            public static Network Build()
-            {
-                var network = new Network { Level = Program.StartLevel() };
-                var level = network.Level;
-                network.Wall = level.BuildWall(new Vector3(-40f, 0f, 0f));
-                network.Ecu = level.PlaceAddOn<ElectricalControlUnitInteractive>(network.Wall, 0, "electric_control_unit", new Vector3(-41f, 2f, 0f));
-                network.Switch = level.PlaceAddOn<ElectricSwitchComponent>(network.Wall, 0, "electric_switch", new Vector3(-40.5f, 2f, 0f));
-                network.Generator = level.PlaceAddOn<ElectricGeneratorInteractive>(network.Wall, 0, "fuel_generator", new Vector3(-39f, 1f, 0f));
-                network.FuelTank = level.PlaceAddOn<FuelTankInteractive>(network.Wall, 0, "fuel_tank", new Vector3(-38f, 1f, 0f));
-                network.Lamp = level.PlaceAddOn<ElectricConsumerComponent>(network.Wall, 1, "electric_lamp", new Vector3(-40f, 2.5f, 0f));
-                network.Ecu.AddSwitch(network.Switch);
-                network.Generator.OnEcuChanged(network.Ecu);
-                network.FuelTank.OnEcuChanged(network.Ecu);
-                network.Lamp.OnChangeSwitch(network.Switch);
-                return network;
-            }
-
-            public ElectricConsumerComponent AddLine()
-            {
-                var lineSwitch = Level.PlaceAddOn<ElectricSwitchComponent>(Wall, 1, "electric_switch", new Vector3(-40f, 1f, 0f));
-                var lamp = Level.PlaceAddOn<ElectricConsumerComponent>(Wall, 1, "electric_lamp", new Vector3(-39f, 2.5f, 0f));
-                Ecu.AddSwitch(lineSwitch);
-                lamp.OnChangeSwitch(lineSwitch);
-                lineSwitch.Use();
-                Level.Frames(Level.FrameTime);
-                return lamp;
-            }
+            var network = Network.Build(Program.StartLevel());
+            network.Attach();
+            return network;
         }
 
         [Fact]
         public void SwitchedOnLineRunsTheGeneratorAndTheDialogsShowTheFigures()
         {
-            var network = Network.Build();
+            var network = Network.Build(Program.StartLevel());
             var ecu = network.Ecu;
+            Assert.Same(network.Switch, network.Level.ElectricityManager.GetSwitchById("Switch0"));
+            network.Attach();
             Assert.Same(ecu, network.Level.ElectricityManager.ControlUnits[ecu.Id]);
             Assert.Equal(ecu.Id + "_0", network.Switch.LineId);
             Assert.Same(network.Switch, network.Level.ElectricityManager.GetSwitchById(ecu.Id + "_0"));
@@ -102,7 +69,7 @@ namespace Tests
         [Fact]
         public void UnitStartsGeneratorsToMatchTheLoadAndStopsThemAgain()
         {
-            var network = Network.Build();
+            var network = AttachedNetwork();
             var secondGenerator = network.Level.PlaceAddOn<ElectricGeneratorInteractive>(network.Wall, 1, "fuel_generator", new Vector3(-42f, 1f, 0f));
             secondGenerator.OnEcuChanged(network.Ecu);
             network.Switch.Use();
@@ -124,7 +91,7 @@ namespace Tests
         [Fact]
         public void EmptyTankStopsTheLineUntilItIsRefilled()
         {
-            var network = Network.Build();
+            var network = AttachedNetwork();
             network.Switch.Use();
             network.Level.Frames(8f);
             Assert.Equal(EcuState.Working, network.Ecu.State);
@@ -142,7 +109,7 @@ namespace Tests
         [Fact]
         public void SavedNetworkLoadsAndRelinksById()
         {
-            var network = Network.Build();
+            var network = AttachedNetwork();
             network.Switch.Use();
             var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
 

@@ -88,10 +88,7 @@ namespace UnityEngine
             foreach (var b in behaviours.Where(b => !b.started && Live(b)))
             {
                 b.started = true;
-                if (Messages.Call(b, "Start") is IEnumerator routine && b is MonoBehaviour mb)
-                {
-                    mb.StartCoroutine(routine);
-                }
+                Messages.Call(b, "Start");
             }
             TriggerPass();
             foreach (var b in behaviours.Where(b => b.started && Live(b)))

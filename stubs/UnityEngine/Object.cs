@@ -18,18 +18,8 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c ? c.gameObject?.name : objectName; }
-            set
-            {
-                if (this is Component c)
-                {
-                    c.gameObject.name = value;
-                }
-                else
-                {
-                    objectName = value;
-                }
-            }
+            get { return this is Component c ? c.gameObject.name : objectName; }
+            set { objectName = value; }
         }
 
         public static void Destroy(Object obj)
@@ -55,8 +45,6 @@ namespace UnityEngine
                 all.ForEach(g => EngineLoop.objects.Remove(g));
             }
         }
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {

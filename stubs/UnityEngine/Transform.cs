@@ -54,8 +54,6 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
-        public Transform root => parentTransform == null ? this : parentTransform.root;
-
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
