@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Models.FactoryManager;
 using Assets.Scripts.Models.Interactive.Electricity.Base;
 using Assets.Scripts.Models.Interactive.Electricity.Base.ControlUnit;
 using Assets.Scripts.Models.MapConstructions;
@@ -86,6 +87,29 @@ namespace Tests
             network.Switch.Use();
             Assert.False(network.Generator.IsWorking || secondGenerator.IsWorking);
             Assert.Equal(EcuState.None, network.Ecu.State);
+        }
+
+        [Fact]
+        public void LoadOfALineThatIsOnChangesByEachLampOnly()
+        {
+            var network = AttachedNetwork();
+            network.Switch.Use();
+            var lamp = network.Level.PlaceAddOn<ElectricConsumerComponent>(network.Wall, 1, "electric_lamp", new Vector3(-39f, 2.5f, 0f));
+            lamp.OnChangeSwitch(network.Switch);
+            Assert.Equal(30f, network.Ecu.CurrentPowerConsumption);
+            var thirdLamp = network.Level.PlaceAddOn<ElectricConsumerComponent>(network.Wall, 1, "electric_lamp", new Vector3(-38f, 2.5f, 0f));
+            thirdLamp.OnChangeSwitch(network.Switch);
+            thirdLamp.GetComponent<ConstructionCustomObject>().Hit(ItemBasePool.GetItem("crowbar"), 1f);
+            Assert.Equal(30f, network.Ecu.CurrentPowerConsumption);
+
+            var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
+            var level = Program.StartLevel();
+            level.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
+            level.Frames(Level.FrameTime);
+            Assert.Equal(30f, level.ElectricityManager.GetEcuById(network.Ecu.Id).CurrentPowerConsumption);
+
+            network.Switch.Use();
+            Assert.Equal(0f, network.Ecu.CurrentPowerConsumption);
         }
 
         [Fact]

@@ -146,20 +146,16 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base.ControlUnit
         }
         #endregion
 
-        /// <summary>
-        /// consumptionDelta is not used. The switch's whole current consumption is added or removed
-        /// instead.
-        /// </summary>
         public void RefreshCurrentPowerConsumption(ElectricSwitchComponent changedSwitch, float consumptionDelta,
             bool toAdd)
         {
             if (toAdd)
             {
-                CurrentPowerConsumption += changedSwitch.CurrentPowerConsumption;
+                CurrentPowerConsumption += consumptionDelta;
             }
             else
             {
-                CurrentPowerConsumption -= changedSwitch.CurrentPowerConsumption;
+                CurrentPowerConsumption -= consumptionDelta;
             }
 
             OnPowerConsumptionChanged(CurrentPowerConsumption);
