@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Assets.Scripts.Models.Interactive.Electricity.Base;
 using Assets.Scripts.Models.Interactive.Electricity.Base.ControlUnit;
 using Assets.Scripts.Models.MapConstructions;
@@ -50,6 +51,18 @@ namespace Example
             lineSwitch.Use();
             Level.Frames(Level.FrameTime);
             return lamp;
+        }
+
+        /// <summary>
+        /// The wall and its add-ons saved and loaded into a freshly started level; the electric
+        /// parts are initialized on that level's next frame.
+        /// </summary>
+        public Level SaveAndLoadIntoNewLevel()
+        {
+            var saveText = Wall.GetSerializedObject().GetSerializedJson().ToString();
+            var level = Program.StartLevel();
+            level.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
+            return level;
         }
     }
 }

@@ -270,9 +270,7 @@ namespace Example
             network.Generator.Use();
             Print("generator shows: " + level.DialogText("GeneratorDialogView").Replace("\n", "; "));
 
-            var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
-            var loaded = StartLevel();
-            loaded.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
+            var loaded = network.SaveAndLoadIntoNewLevel();
             loaded.Frames(Level.FrameTime);
             var loadedEcu = loaded.ElectricityManager.GetEcuById(ecu.Id);
             var loadedSwitch = loaded.ElectricityManager.GetSwitchById(network.Switch.LineId);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Models.FactoryManager;
 using Assets.Scripts.Models.Interactive.Electricity.Base;
@@ -102,9 +101,7 @@ namespace Tests
             thirdLamp.GetComponent<ConstructionCustomObject>().Hit(ItemBasePool.GetItem("crowbar"), 1f);
             Assert.Equal(30f, network.Ecu.CurrentPowerConsumption);
 
-            var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
-            var level = Program.StartLevel();
-            level.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
+            var level = network.SaveAndLoadIntoNewLevel();
             level.Frames(Level.FrameTime);
             Assert.Equal(30f, level.ElectricityManager.GetEcuById(network.Ecu.Id).CurrentPowerConsumption);
 
@@ -135,10 +132,8 @@ namespace Tests
         {
             var network = AttachedNetwork();
             network.Switch.Use();
-            var saveText = network.Wall.GetSerializedObject().GetSerializedJson().ToString();
 
-            var level = Program.StartLevel();
-            level.ConstructionManager.LoadConstructions(new List<ConstructionObjectSaveModel> { new ConstructionObjectSaveModel(new JSONObject(saveText)) });
+            var level = network.SaveAndLoadIntoNewLevel();
             Assert.Empty(level.ElectricityManager.ControlUnits);
             level.Frames(Level.FrameTime);
 
