@@ -150,5 +150,16 @@ namespace Tests
             level.Frames(Level.FrameTime);
             Assert.True(level.ElectricityManager.Consumers[0].State);
         }
+
+        [Fact]
+        public void ConsumerLoadedOntoAnotherSwitchLeavesItsOldOne()
+        {
+            var network = AttachedNetwork();
+            var lamp = network.AddLine();
+            network.Lamp.SetModel(lamp.GetModel());
+
+            Assert.Same(lamp.ParentSwitch, network.Lamp.ParentSwitch);
+            Assert.Equal(0f, network.Switch.CurrentPowerConsumption);
+        }
     }
 }

@@ -35,9 +35,9 @@ namespace Tests
             Assert.Equal(Vector3.zero, fish.transform.position);
             Assert.False(fish.IsFarFromPlayer());
 
-            fish.Hit(ItemBasePool.GetItem("metal_hatchet"), 0.4f);
+            fish.Hit(ItemBasePool.GetItem("metal_hatchet"), 0.2f);
             Assert.False(fish.IsDead);
-            fish.Hit(ItemBasePool.GetItem("metal_hatchet"), 0.4f);
+            fish.Hit(ItemBasePool.GetItem("metal_hatchet"), 0.2f);
             Assert.True(fish.IsDead);
             Assert.False(fish.GetComponent<Animation>().isPlaying);
             Assert.Equal(90f, fish.transform.localEulerAngles.z, 3);
@@ -58,6 +58,17 @@ namespace Tests
                 level.Frames(Level.FrameTime);
                 Assert.True(level.Fish.transform.position.x <= 1f, "over the shelf at " + level.Fish.transform.position);
             }
+        }
+
+        [Fact]
+        public void FishHeadingIntoAnObstacleCloseByStillSwims()
+        {
+            Random.InitState(2);
+            var level = Program.StartLevel();
+            level.Fish.SetBusy(true);
+            level.Fish.SetPosition(new Vector3(0.9f, -7f, 40f));
+            level.Frames(3f);
+            Assert.NotEqual(new Vector3(0.9f, -7f, 40f), level.Fish.transform.position);
         }
     }
 }

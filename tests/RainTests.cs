@@ -53,5 +53,18 @@ namespace Tests
             level.Frames(1f);
             Assert.True(level.WeatherManager.RainObject.activeSelf);
         }
+
+        [Fact]
+        public void RainThatRunsPastMidnightStillStops()
+        {
+            var level = Level.Load();
+            level.Sky.DayTime = 0.97f;
+            level.WeatherManager.RainStartDayTime = 0.98f;
+            level.Frames(100f);
+
+            Assert.Equal(WeatherStatus.Stopped, level.WeatherManager.CurrentEvent.Status);
+            Assert.False(level.WeatherManager.RainObject.activeSelf);
+            Assert.False(level.SoundManager.IsPlaying("rain_looped"));
+        }
     }
 }

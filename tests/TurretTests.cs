@@ -79,5 +79,30 @@ namespace Tests
             Assert.Equal(reached, level.Player.PlayerStatsController.Hp < 100f);
             Assert.Equal(reached, level.Player.transform.position.z < -distance - 0.5f);
         }
+
+        [Theory]
+        [InlineData(TurrelType.FirstType, 1f)]
+        [InlineData(TurrelType.SecondType, -1f)]
+        public void TurretStandsOrHangsByTypeAndKeepsItsPlacedHeading(TurrelType type, float upY)
+        {
+            var level = Level.Load();
+            var turret = level.Turret;
+            turret.Type = type;
+            turret.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            turret.Initialize(level.Player);
+
+            Assert.Equal(upY, turret.transform.up.y, 3);
+            Assert.Equal(1f, turret.transform.forward.x, 3);
+        }
+
+        [Fact]
+        public void GunKeepsItsMountingTiltWhileItAims()
+        {
+            var level = Level.Load();
+            level.Turret.Gun.transform.localEulerAngles = new Vector3(10f, 0f, 0f);
+            level.Frames(Level.FrameTime);
+
+            Assert.Equal(10f, level.Turret.Gun.transform.localEulerAngles.x, 2);
+        }
     }
 }

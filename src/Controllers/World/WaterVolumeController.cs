@@ -138,6 +138,7 @@ namespace Assets.Scripts.Controllers.World
                 var euler = WaterMeshHiQuality.gameObject.transform.localEulerAngles;
                 var rqwe = WaterMeshHiQuality.gameObject.GetComponent<RenderQueueWaterEditor>();
                 euler.z = 0;
+                WaterMeshHiQuality.gameObject.transform.localEulerAngles = euler;
                 rqwe.renderQueueIndex = 2800;
                 WaterMeshHiQuality.material.SetFloat("Density", 1.05f);
                 

@@ -44,7 +44,7 @@ namespace Assets.Scripts.Controllers.World.Underwater
 
             _travelSpeed = 1.5f;
 
-            // Max HP is always 8; SetMaxHp only changes the current HP.
+            // Max HP starts at 8; SetMaxHp sets both the max and the current HP.
             _fishMaxHp = 8;
             _fishHp = _fishMaxHp;
         }
@@ -66,8 +66,7 @@ namespace Assets.Scripts.Controllers.World.Underwater
         {
             _fishHp -= weapon.DamagePoints * damageCoeff;
 
-            // Death needs HP strictly below zero, so exactly 0 HP keeps the fish alive.
-            if (_fishHp < 0 && !IsDead)
+            if (_fishHp <= 0 && !IsDead)
             {
                 OnDeath();
             }
@@ -80,6 +79,7 @@ namespace Assets.Scripts.Controllers.World.Underwater
 
         public void SetMaxHp(float newHp)
         {
+            _fishMaxHp = newHp;
             _fishHp = newHp;
         }
 
@@ -192,9 +192,9 @@ namespace Assets.Scripts.Controllers.World.Underwater
             RaycastHit hit;
             if (Physics.Raycast(traveRay, out hit, _travelRange))
             {
-                // Stops 0.2 units short of the obstacle; this can be negative when the hit is
-                // closer than that.
-                _travelRange = (hit.point - _startPoint).magnitude - 0.2f;
+                // Stops 0.2 units short of the obstacle, or stays put when the hit is closer than
+                // that.
+                _travelRange = Mathf.Max(0f, (hit.point - _startPoint).magnitude - 0.2f);
             }
 
             _targetPoint = _startPoint + direction * _travelRange;

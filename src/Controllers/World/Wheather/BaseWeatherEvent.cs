@@ -46,14 +46,16 @@ namespace Assets.Scripts.Controllers.World.Wheather
             StartTime                   = startInGameMinutes / 1440f;
             ProcessTime                 = processInGameMinutes / 1440f;
             EndTime                     = endInGameMinutes / 1440f;
-            // Values past 1.0 are not wrapped, so an event that runs past midnight only ends by
-            // this sum.
+            // Values past 1.0 are not wrapped; ManualUpdate counts a started event's day time on
+            // past midnight to reach them.
             EndDayTime                  = StartDayTime + StartTime + ProcessTime + EndTime;
             Status                      = WeatherStatus.None;
         }
 
         public virtual void ManualUpdate(float dayTimeValue)
         {
+            if (dayTimeValue < StartDayTime && Status == WeatherStatus.Starting)
+                dayTimeValue += 1f;
             if (dayTimeValue < StartDayTime)
                 return;
 

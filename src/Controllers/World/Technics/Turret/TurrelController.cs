@@ -45,9 +45,9 @@ namespace Assets.Scripts.Controllers.World.Technics.Turret
             _targetPlayer                   = player;
             CurrentLifePoints               = MaxLifePoints;
             _initialized                    = true;
-            // FirstType turrets stand upright and the other type hangs inverted, so every aim and
-            // patrol step picks up or down by Type.
-            transform.rotation              = Quaternion.Euler(Type == TurrelType.FirstType ? Vector3.up : Vector3.down);
+            // FirstType turrets stand upright and the other type hangs inverted, keeping the placed
+            // heading, so every aim and patrol step picks up or down by Type.
+            transform.rotation              = Quaternion.LookRotation(transform.forward, Type == TurrelType.FirstType ? Vector3.up : Vector3.down);
             // Overwrites any inspector value, so the blast always pushes with force 1000.
             ExplosionForce                  = 1000;
         }
@@ -68,7 +68,7 @@ namespace Assets.Scripts.Controllers.World.Technics.Turret
                     _dir = _currentTarget - Gun.transform.position;
                     // Gun pitch is the angle between the turret's up (or down) axis and the target
                     // direction, 0 to 180 degrees.
-                    Gun.transform.DOLocalRotate(new Vector3(Gun.transform.localRotation.x, Gun.transform.localRotation.y, Vector3.Angle((Type == TurrelType.FirstType ? Vector3.up : Vector3.down), _dir)), 1, RotateMode.Fast);
+                    Gun.transform.DOLocalRotate(new Vector3(Gun.transform.localEulerAngles.x, Gun.transform.localEulerAngles.y, Vector3.Angle((Type == TurrelType.FirstType ? Vector3.up : Vector3.down), _dir)), 1, RotateMode.Fast);
                     AttackTarget(_fieldOfView.DetectedTargetsList[0], deltatime);
                 }
                 else
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Controllers.World.Technics.Turret
                         transform.DOLookAt(_currentTarget, 2, AxisConstraint.Y, (Type == TurrelType.FirstType ? Vector3.up : Vector3.down));
 
                         _dir = _currentTarget - Gun.transform.position;
-                        Gun.transform.DOLocalRotate(new Vector3(Gun.transform.localRotation.x, Gun.transform.localRotation.y, Vector3.Angle((Type == TurrelType.FirstType ? Vector3.up : Vector3.down), _dir)), 1, RotateMode.Fast);
+                        Gun.transform.DOLocalRotate(new Vector3(Gun.transform.localEulerAngles.x, Gun.transform.localEulerAngles.y, Vector3.Angle((Type == TurrelType.FirstType ? Vector3.up : Vector3.down), _dir)), 1, RotateMode.Fast);
                             
                     }
                 }

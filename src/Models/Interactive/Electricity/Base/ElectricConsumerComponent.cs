@@ -53,6 +53,11 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base
         /// </summary>
         public override void SetModel(BaseSceneSaveModel saveModel)
         {
+            if (ParentSwitch != null)
+            {
+                ParentSwitch.RemoveConsumer(this);
+            }
+
             ParentSwitch = null;
             var model = (ElectricConsumerSaveModel) saveModel;
 

@@ -395,11 +395,12 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base.ControlUnit
         }
 
         /// <summary>
-        /// Guarded because SetModel may have moved the registration to a different Id.
+        /// Guarded because Init may not have run and SetModel may have moved the registration to a
+        /// different Id.
         /// </summary>
         private void OnDestroy()
         {
-            if (_electricityManager.ControlUnits.ContainsKey(Id))
+            if (_isInitialized && _electricityManager.ControlUnits.ContainsKey(Id))
             {
                 _electricityManager.ControlUnits.Remove(Id);
             }

@@ -88,9 +88,8 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base.ControlUnit
             if (newGenerator.IsWorking)
             {
                 EnabledGenerators.Add(newGenerator);
-                // The sort is ascending by Power. The comparison is cast to int, so powers
-                // differing by less than 1 compare as equal.
-                EnabledGenerators.Sort((first, second) => (int) (first.Power - second.Power));
+                // The sort is ascending by Power.
+                EnabledGenerators.Sort((first, second) => first.Power.CompareTo(second.Power));
             }
             else
             {
