@@ -148,7 +148,7 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base
                 ParentSwitch.RemoveConsumer(this);
             }
 
-            ElectricityManager.Consumers.Remove(this);
+            ElectricityManager?.Consumers.Remove(this);
         }
     }
 }

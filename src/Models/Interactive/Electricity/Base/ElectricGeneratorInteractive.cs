@@ -138,7 +138,7 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base
                 ParentEcu.RemoveGenerator(this);
             }
 
-            _electricityManager.Generators.Remove(this);
+            _electricityManager?.Generators.Remove(this);
         }
     }
 }
