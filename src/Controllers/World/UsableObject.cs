@@ -11,8 +11,6 @@ namespace Assets.Scripts.Controllers.World
     {
         public bool                         Locked;
 
-        public UsableObject() { }
-        
         public bool                         OneTimeUse{get; set; }
         public GameObject                   MainGameObject { get; set; }
         public int                          GlobalId { get; set; }

@@ -51,7 +51,6 @@ namespace Assets.Scripts.Controllers.World
                 // collider.
                 EnableWaterMesh(false);
                 dummyHeadPOP.PlayerRealHead.UnderWater(true);
-                var cam = dummyHeadPOP.PlayerRealHead.GetComponent<Camera>();
                 dummyHeadPOP.PlayerRealHead.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Underwater);
             }
             else
@@ -61,7 +60,6 @@ namespace Assets.Scripts.Controllers.World
                 {
                     EnableWaterMesh(false);
                     poh.UnderWater(true);
-                    var cam                 = poh.GetComponent<Camera>();
                     poh.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Underwater);
                 }
             }

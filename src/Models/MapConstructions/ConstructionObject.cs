@@ -42,16 +42,15 @@ namespace Assets.Scripts.Models.MapConstructions {
         private Dictionary<int, Vector3> _legacyWoodWallCustomConstructionPositionsMap;
 
         public ConstructionObject() {
-            var woodWallCustomConstructionPositionsMap = new Dictionary<int, Vector3>();
-            woodWallCustomConstructionPositionsMap.Add(0, new Vector3(0f, 0.7f)); // Upper top 
-            woodWallCustomConstructionPositionsMap.Add(1, new Vector3(0f, -0.362f)); // Upper bottom
-            woodWallCustomConstructionPositionsMap.Add(2, new Vector3(-2.48f, -0.89f)); // Upper left
-            woodWallCustomConstructionPositionsMap.Add(3, new Vector3(2.47f, -0.89f)); // Upper right
-            woodWallCustomConstructionPositionsMap.Add(4, new Vector3(2.47f, -0.89f));  // Down right
-            woodWallCustomConstructionPositionsMap.Add(5, new Vector3(-2.48f, -0.89f));  // Down left
-            woodWallCustomConstructionPositionsMap.Add(6, new Vector3(0f, -0.362f));  // Down bottom
-            woodWallCustomConstructionPositionsMap.Add(7, new Vector3(0f, -0.362f));  // Down top
-            _legacyWoodWallCustomConstructionPositionsMap = woodWallCustomConstructionPositionsMap;
+            _legacyWoodWallCustomConstructionPositionsMap = new Dictionary<int, Vector3>();
+            _legacyWoodWallCustomConstructionPositionsMap.Add(0, new Vector3(0f, 0.7f)); // Upper top 
+            _legacyWoodWallCustomConstructionPositionsMap.Add(1, new Vector3(0f, -0.362f)); // Upper bottom
+            _legacyWoodWallCustomConstructionPositionsMap.Add(2, new Vector3(-2.48f, -0.89f)); // Upper left
+            _legacyWoodWallCustomConstructionPositionsMap.Add(3, new Vector3(2.47f, -0.89f)); // Upper right
+            _legacyWoodWallCustomConstructionPositionsMap.Add(4, new Vector3(2.47f, -0.89f));  // Down right
+            _legacyWoodWallCustomConstructionPositionsMap.Add(5, new Vector3(-2.48f, -0.89f));  // Down left
+            _legacyWoodWallCustomConstructionPositionsMap.Add(6, new Vector3(0f, -0.362f));  // Down bottom
+            _legacyWoodWallCustomConstructionPositionsMap.Add(7, new Vector3(0f, -0.362f));  // Down top
         }
 
         public void Init(ConstructionManager manager, ItemConstruction item, string id = "") {
@@ -261,8 +260,6 @@ namespace Assets.Scripts.Models.MapConstructions {
         }
 
         public ConstructionObjectSaveModel GetSerializedObject() {
-            Transform transform = base.transform;
-
             ConstructionObjectSaveModel saveModel = new ConstructionObjectSaveModel();
 
             saveModel.Position = transform.position;

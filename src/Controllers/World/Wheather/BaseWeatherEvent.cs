@@ -30,7 +30,6 @@ namespace Assets.Scripts.Controllers.World.Wheather
         protected const float                               DefaultCloudsOpacity = 0.2f;
         protected const float                               DefaultCloudsSize = 3f;
 
-        public BaseWeatherEvent(){}
         public void Initialize(GameManager gameManager, float startDayTimeValue, int startInGameMinutes, int processInGameMinutes, int endInGameMinutes)
         {
             GameManager = gameManager;

@@ -148,7 +148,6 @@ namespace Assets.Scripts.Controllers.World.Technics.Turret
                     Dead();
                 }
             }
-            return;
         }
         private void Dead()
         {

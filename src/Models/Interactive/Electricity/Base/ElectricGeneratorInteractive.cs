@@ -37,9 +37,7 @@ namespace Assets.Scripts.Models.Interactive.Electricity.Base
 
         public override BaseSceneSaveModel GetModel()
         {
-            var model = new ElectricGeneratorSaveModel {EcuId = ParentEcu != null ? ParentEcu.Id : "none"};
-
-            return model;
+            return new ElectricGeneratorSaveModel {EcuId = ParentEcu != null ? ParentEcu.Id : "none"};
         }
 
 
