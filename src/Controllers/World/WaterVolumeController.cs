@@ -25,7 +25,7 @@ namespace Assets.Scripts.Controllers.World
         public void SetWaterQuality(int waterQuality)
         {
             // 0 - старое качество, 1 - новое
-            _hiQualityWater = (waterQuality == 0) ? false : true;
+            _hiQualityWater = waterQuality != 0;
             WaterMeshOld.gameObject.SetActive(!_hiQualityWater);
             WaterMeshHiQuality.gameObject.SetActive(_hiQualityWater);
 
@@ -44,14 +44,14 @@ namespace Assets.Scripts.Controllers.World
             {
                 pvc.GetComponentInChildren<PlayerHeadObject>().InWaterMode(true);
             }
-            var dummyHeadPOP                = otherCollider.GetComponent<DummyPlayerHeadObject>();
-            if (dummyHeadPOP != null)
+            var dummyHead                = otherCollider.GetComponent<DummyPlayerHeadObject>();
+            if (dummyHead != null)
             {
                 // The dummy head is checked first, and then the real head is skipped for this
                 // collider.
                 EnableWaterMesh(false);
-                dummyHeadPOP.PlayerRealHead.UnderWater(true);
-                dummyHeadPOP.PlayerRealHead.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Underwater);
+                dummyHead.PlayerRealHead.UnderWater(true);
+                dummyHead.PlayerRealHead.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Underwater);
             }
             else
             {
@@ -73,12 +73,12 @@ namespace Assets.Scripts.Controllers.World
             {
                 pvc.GetComponentInChildren<PlayerHeadObject>().InWaterMode(false);
             }
-            var dummyHeadPOP                = otherCollider.GetComponent<DummyPlayerHeadObject>();
-            if (dummyHeadPOP != null)
+            var dummyHead                = otherCollider.GetComponent<DummyPlayerHeadObject>();
+            if (dummyHead != null)
             {
                 EnableWaterMesh(true);
-                dummyHeadPOP.PlayerRealHead.UnderWater(false);
-                dummyHeadPOP.PlayerRealHead.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Normal);
+                dummyHead.PlayerRealHead.UnderWater(false);
+                dummyHead.PlayerRealHead.Player.PlayerCameraFxController.SetCamerasMode(PlayerCameraMode.Normal);
             }
             else
             {

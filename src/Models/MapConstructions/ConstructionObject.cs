@@ -152,38 +152,38 @@ namespace Assets.Scripts.Models.MapConstructions {
         }
 
         public virtual void PlaceCustomObjects(List<CustomConstructionObjectSaveModel> customConstructionSaveModels) {
-            foreach (CustomConstructionObjectSaveModel saveSaveModel in customConstructionSaveModels) {
+            foreach (CustomConstructionObjectSaveModel saveModel in customConstructionSaveModels) {
                 // Legacy saves used a different placer numbering, so the saved index is remapped
                 // before it is used.
-                ConstructionCustomPartPlacer placer = SceneSaveModel.IsLegacy ? _customPartsPlacers[MapLegacyPlacerId(saveSaveModel.ParentPlacerId)] : _customPartsPlacers[saveSaveModel.ParentPlacerId];
+                ConstructionCustomPartPlacer placer = SceneSaveModel.IsLegacy ? _customPartsPlacers[MapLegacyPlacerId(saveModel.ParentPlacerId)] : _customPartsPlacers[saveModel.ParentPlacerId];
 
-                ItemConstructionCustom customItem = FactoryManager.ItemBasePool.GetItem(saveSaveModel.BaseItemName) as ItemConstructionCustom;
+                ItemConstructionCustom customItem = FactoryManager.ItemBasePool.GetItem(saveModel.BaseItemName) as ItemConstructionCustom;
                 GameObject constructionGo = GameResourcesManager.InstantiateFromReferenceLocal(customItem.Prefab, placer.gameObject, Vector3.zero, Vector3.one, Quaternion.identity);
                 if(SceneSaveModel.IsLegacy) {
                     // Legacy positions are looked up with the unmapped saved index. Only wood_wall
                     // has a table; other types go to the placer origin.
-                    constructionGo.transform.localPosition = _item.Names.Contains("wood_wall") ? _legacyWoodWallCustomConstructionPositionsMap[saveSaveModel.ParentPlacerId] : Vector3.zero;
+                    constructionGo.transform.localPosition = _item.Names.Contains("wood_wall") ? _legacyWoodWallCustomConstructionPositionsMap[saveModel.ParentPlacerId] : Vector3.zero;
                 } else {
-                    constructionGo.transform.localPosition = new Vector3(saveSaveModel.LocalPosition.x,saveSaveModel.LocalPosition.y, 0f);
+                    constructionGo.transform.localPosition = new Vector3(saveModel.LocalPosition.x,saveModel.LocalPosition.y, 0f);
                 }
-                constructionGo.transform.localEulerAngles = saveSaveModel.Rotation;
+                constructionGo.transform.localEulerAngles = saveModel.Rotation;
 
                 ConstructionCustomObject customObject = constructionGo.GetComponent<ConstructionCustomObject>();
                 customObject.Parent = this;
-                customObject.IdInParent = SceneSaveModel.IsLegacy ? MapLegacyPlacerId(saveSaveModel.ParentPlacerId) : saveSaveModel.ParentPlacerId;
-                customObject.Init(_manager, customItem, saveSaveModel.Id);
+                customObject.IdInParent = SceneSaveModel.IsLegacy ? MapLegacyPlacerId(saveModel.ParentPlacerId) : saveModel.ParentPlacerId;
+                customObject.Init(_manager, customItem, saveModel.Id);
                 // Saved HP overwrites the full HP set in Init. A save without Hp loads as 0.
-                customObject.SetMaxHp(saveSaveModel.Hp);
+                customObject.SetMaxHp(saveModel.Hp);
 
                 SetCustomObjectToPlacer(placer, customObject);
 
-                if (saveSaveModel.ElectricPartSaveModel != null) {
+                if (saveModel.ElectricPartSaveModel != null) {
                     // Electric parts from a save are queued with the ElectricityManager rather
                     // than initialised here as in PlaceCustomObject.
                     _manager.GameManager.LevelManager.ElectricityManager.AddObjectToInit(new ElectriciPartInitStruct {
                         Item = customItem,
                         ElectricitySystemPartGo = constructionGo.GetComponent<ElectricitySystemPart>(),
-                        SaveModel = saveSaveModel.ElectricPartSaveModel
+                        SaveModel = saveModel.ElectricPartSaveModel
                     });
                 }
             }

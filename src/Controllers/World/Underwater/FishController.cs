@@ -186,11 +186,11 @@ namespace Assets.Scripts.Controllers.World.Underwater
 
             _travelDirection = direction;
 
-            var traveRay = new Ray(_startPoint, direction);
+            var travelRay = new Ray(_startPoint, direction);
 
             _travelRange = Random.Range(5f, 10f);
             RaycastHit hit;
-            if (Physics.Raycast(traveRay, out hit, _travelRange))
+            if (Physics.Raycast(travelRay, out hit, _travelRange))
             {
                 // Stops 0.2 units short of the obstacle, or stays put when the hit is closer than
                 // that.
@@ -203,9 +203,9 @@ namespace Assets.Scripts.Controllers.World.Underwater
         //------------------------------------------------------------------------------------------------------------------
         private bool IsAcceptableDepth(Vector3 pos)
         {
-            var traveRay = new Ray(pos, Vector3.down);
+            var groundRay = new Ray(pos, Vector3.down);
             RaycastHit hit;
-            if (Physics.Raycast(traveRay, out hit, 1.5f))
+            if (Physics.Raycast(groundRay, out hit, 1.5f))
             {
                 return false;
             }

@@ -113,7 +113,7 @@ namespace Assets.Scripts.Controllers.World.Wheather
         {
             float               currentTime = 0;
             // The flash rises and falls over 0.2 seconds each way.
-            float               flashTime = DefaultCloudsOpacity;
+            float               flashTime = 0.2f;
             var                 inputIntensity = SkyController.Day.LightIntensity;
             float cloudsBrightness = SkyController.Clouds.Brightness;
             while (currentTime < flashTime)
