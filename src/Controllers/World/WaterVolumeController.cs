@@ -44,7 +44,7 @@ namespace Assets.Scripts.Controllers.World
             {
                 pvc.GetComponentInChildren<PlayerHeadObject>().InWaterMode(true);
             }
-            var dummyHead                = otherCollider.GetComponent<DummyPlayerHeadObject>();
+            var dummyHead                   = otherCollider.GetComponent<DummyPlayerHeadObject>();
             if (dummyHead != null)
             {
                 // The dummy head is checked first, and then the real head is skipped for this
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Controllers.World
             {
                 pvc.GetComponentInChildren<PlayerHeadObject>().InWaterMode(false);
             }
-            var dummyHead                = otherCollider.GetComponent<DummyPlayerHeadObject>();
+            var dummyHead                   = otherCollider.GetComponent<DummyPlayerHeadObject>();
             if (dummyHead != null)
             {
                 EnableWaterMesh(true);
